@@ -68,6 +68,7 @@ public class WQeditor_WQeditorInsertServer : System.Web.UI.Page, System.Web.Sess
                 HttpCookie nccookie = new HttpCookie("fileshowico");
                 nccookie.Value = showico;
                 Response.AppendCookie(nccookie);
+                Request.Cookies.Add(nccookie);
             }
         }
         if (Request.Cookies["fileshowico"] != null)
@@ -282,7 +283,7 @@ public class WQeditor_WQeditorInsertServer : System.Web.UI.Page, System.Web.Sess
     private string GetRawUrl(string url)
     { 
         string ApplicationPath = Request.ApplicationPath.ToString();
-        string strs = url.Replace(MapPath(ApplicationPath), "").Replace("\\" ,"/");
+        string strs = url.Replace(MapPath(ApplicationPath).TrimEnd('/', '\\'), "").Replace("\\" ,"/");
         if (strs == "")
             strs = "/";
         return strs;
