@@ -401,10 +401,10 @@ namespace WQeditor
                 "function getWQeditorCurrentParent(){if(WQeditselect!=false){" +
                 "return WQ_editObj=WQeditselect.parentNode.parentNode.getElementsByTagName(\"DIV\")[2].getElementsByTagName(\"IFRAME\")[0].contentWindow;}}";
             scriptSheet += "function WQeditorCreateHyperLink(WQ_editObj){WQeditselect=WQ_editObj;WQ_CreateHyperLink=window.prompt(\"请输入超级链接\",\"http://\");" +
-                "if(WQ_CreateHyperLink){WQ_HyperLinkReg=new RegExp(\"^(http://)?[a-zA-Z0-9-]+(\\.[a-zA-z0-9-]+)+/?$\");" +
+                "if(WQ_CreateHyperLink){WQ_HyperLinkReg=new RegExp(\"^(http://)?[a-zA-Z0-9-]+(\\\\.[a-zA-z0-9-]+)+/?$\");" +
                 "if(!WQ_HyperLinkReg.test(WQ_CreateHyperLink)){alert(\"超级链接地址错误\");return;}else{WQ_editObj=WQeditorEdit;" +
                 "WQeditorFormatText(WQ_editObj,'createlink',WQ_CreateHyperLink);}}}function WQeditorInsertImage(WQ_editObj){WQeditselect=WQ_editObj;" +
-                "WQ_InsertImage=window.prompt(\"请输入图片地址\",\"http://\");if(WQ_InsertImage){WQ_ImageReg=new RegExp(\"^(http://)?[a-zA-Z0-9-]+(\\.[a-zA-z0-9-]+)+/?$\");" +
+                "WQ_InsertImage=window.prompt(\"请输入图片地址\",\"http://\");if(WQ_InsertImage){WQ_ImageReg=new RegExp(\"^(http://)?[a-zA-Z0-9-]+(\\\\.[a-zA-z0-9-]+)+/?$\");" +
                 "if(!WQ_ImageReg.test(WQ_InsertImage)){alert(\"图片地址错误\");return;}else{WQ_editObj=WQeditorEdit;WQeditorFormatText(WQ_editObj,'insertimage',WQ_InsertImage);}}}";
             scriptSheet += "function WQeditorInsertHTML(WQ_HtmlContent){" +
                 "WQ_editObj=WQeditorEdit;WQ_editObj.focus();if(getNavigatorType().indexOf('MSIE')!=-1){Temp_WQ_obj=WQ_editObj.document.selection.createRange();" +
