@@ -1,0 +1,129 @@
+using System;
+using System.IO;
+using OpenQA.Selenium;
+using OpenQA.Selenium.Chrome;
+using OpenQA.Selenium.Interactions;
+using Xunit;
+
+namespace WQeditor.Tests
+{
+    /// <summary>The editor's script and its two frames, in Chromium on the example page.</summary>
+    [Collection("site")]
+    public class BrowserTests : IDisposable
+    {
+        readonly SiteFixture site;
+        readonly ChromeDriver browser;
+
+        public BrowserTests(SiteFixture site)
+        {
+            this.site = site;
+            browser = site.Browser();
+            browser.Navigate().GoToUrl(new Uri(site.Base, "Default.aspx"));
+        }
+
+        public void Dispose() => browser.Quit();
+
+        /// <summary>Types into the editor and selects all of its text.</summary>
+        void Type(string text)
+        {
+            browser.SwitchTo().Frame("WQeditorIframeEditor1");
+            var body = browser.FindElement(By.TagName("body"));
+            body.Click();
+            body.SendKeys(text);
+            body.SendKeys(Keys.Control + "a");
+            browser.SwitchTo().DefaultContent();
+        }
+
+        string EditorHtml() => (string)browser.ExecuteScript("return WQeditorEdit.document.body.innerHTML;");
+
+        void Tool(string alt) => browser.FindElement(By.XPath("//div[@class='WQeditor_Bar']/a[img[@alt='" + alt + "']]")).Click();
+
+        void OpenMenuFrame(string id)
+        {
+            browser.FindElement(By.Id(id)).Click();
+            browser.SwitchTo().Frame(browser.FindElement(By.CssSelector(".WQeditor_tipop iframe")));
+        }
+
+        [Fact]
+        public void FormatAndColourAreSavedAsText()
+        {
+            Type("粗体");
+            Tool("加粗");
+            browser.FindElement(By.Id("WQeditor_Face_Color")).Click();
+            browser.FindElement(By.CssSelector(".WQeditor_tipop a[href*='#fd2300']")).Click();
+            browser.FindElement(By.Id("Save")).Click();
+            var text = browser.FindElement(By.Id("Editor1")).GetDomProperty("value");
+            Assert.Contains("<b>", text);
+            Assert.Contains("#fd2300", text);
+            Assert.Contains("粗体", text);
+            Assert.Contains("SaveFile: True", browser.FindElement(By.Id("Result")).Text);
+            File.Delete(Path.Combine(site.Site, "content.html"));
+        }
+
+        [Fact]
+        public void HyperlinkPromptRefusesAMalformedAddress()
+        {
+            Type("link");
+            Tool("插入超级链接");
+            var prompt = browser.SwitchTo().Alert();
+            prompt.SendKeys("not a link");
+            prompt.Accept();
+            var alert = browser.SwitchTo().Alert();
+            Assert.Equal("超级链接地址错误", alert.Text);
+            alert.Accept();
+            Assert.DoesNotContain("<a ", EditorHtml());
+            Tool("插入超级链接");
+            prompt = browser.SwitchTo().Alert();
+            prompt.SendKeys("http://www.example.com");
+            prompt.Accept();
+            Assert.Contains("<a href=\"http://www.example.com\">link</a>", EditorHtml());
+        }
+
+        [Fact]
+        public void CodeModeShowsTheHtmlAsTextAndDesignModeRestoresIt()
+        {
+            Type("code");
+            Tool("加粗");
+            var html = EditorHtml();
+            browser.FindElement(By.LinkText("代码模式")).Click();
+            Assert.Equal(html, (string)browser.ExecuteScript("return WQeditorEdit.document.body.innerText;"));
+            Assert.False(browser.FindElement(By.ClassName("WQeditor_Bar")).Displayed);
+            browser.FindElement(By.LinkText("设计模式")).Click();
+            Assert.Equal(html, EditorHtml());
+            Assert.True(browser.FindElement(By.ClassName("WQeditor_Bar")).Displayed);
+        }
+
+        [Fact]
+        public void InsertTableMakesTheChosenRowsAndColumns()
+        {
+            Type("");
+            OpenMenuFrame("WQeditor_Insert_Table");
+            browser.FindElement(By.Id("rows")).Clear();
+            browser.FindElement(By.Id("rows")).SendKeys("2");
+            browser.FindElement(By.Id("cols")).Clear();
+            browser.FindElement(By.Id("cols")).SendKeys("3");
+            browser.FindElement(By.Id("insert")).Click();
+            browser.SwitchTo().DefaultContent();
+            Assert.Equal(2L, browser.ExecuteScript("return WQeditorEdit.document.querySelectorAll('table tr').length;"));
+            Assert.Equal(6L, browser.ExecuteScript("return WQeditorEdit.document.querySelectorAll('table td').length;"));
+        }
+
+        [Fact]
+        public void ServerResourceMenuInsertsAnImageFromAFolder()
+        {
+            var folder = "img-" + Guid.NewGuid().ToString("N");
+            Directory.CreateDirectory(Path.Combine(site.Site, folder));
+            File.WriteAllText(Path.Combine(site.Site, folder, "pic.png"), "png");
+            try
+            {
+                Type("");
+                OpenMenuFrame("WQeditor_Insert_AdminFile");
+                new Actions(browser).DoubleClick(browser.FindElement(By.XPath("//div[label='" + folder + "']"))).Perform();
+                new Actions(browser).DoubleClick(browser.FindElement(By.XPath("//div[label='pic.png']"))).Perform();
+                browser.SwitchTo().DefaultContent();
+                Assert.Contains("<img src=\"" + folder + "/pic.png\"", EditorHtml());
+            }
+            finally { Directory.Delete(Path.Combine(site.Site, folder), true); }
+        }
+    }
+}
