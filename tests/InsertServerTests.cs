@@ -29,7 +29,7 @@ namespace WQeditor.Tests
 
         public void Dispose() => Directory.Delete(dir, true);
 
-        string Get(string query) => web.Get(Url + "?wurl=" + Uri.EscapeDataString(top) + query);
+        string Get(string query, string folder = "") => web.Get(Url + "?wurl=" + Uri.EscapeDataString(top + folder) + query);
 
         string Hidden(string id) => Regex.Match(web.Page, "id=\"" + id + "\" name=\"" + id + "\" value=\"([^\"]*)\"").Groups[1].Value;
 
@@ -53,7 +53,7 @@ namespace WQeditor.Tests
             Assert.Contains("<div ondblclick=\"SelectInsertFile('" + top.Substring(1) + "/a.png','.png')\" onclick=\"selectDir('" + top + "/a.png',this)\"><img src=\"image/server/image.gif\"", web.Page);
             Assert.Contains("<img src=\"image/server/notepad.gif\"", web.Page);
 
-            web.Get(Url + "?wurl=" + Uri.EscapeDataString(top + "/sub"));
+            Get("", "/sub");
             Assert.Equal(top, Hidden("backPath"));
 
             Get("&fileshowico=image");
@@ -95,7 +95,7 @@ namespace WQeditor.Tests
         [Fact]
         public void UploadsAnAllowedTypeIntoTheCurrentFolderAndRefusesOthers()
         {
-            web.Get(Url + "?wurl=" + Uri.EscapeDataString(top + "/sub"));
+            Get("", "/sub");
             web.PostBack(Url, new Dictionary<string, string> { ["saveBtn"] = "上传" }, "ftpFile", "up.txt");
             Assert.True(File.Exists(dir + "/sub/up.txt"));
             Assert.Contains("<label>up.txt</label>", web.Page);
