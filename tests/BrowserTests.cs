@@ -3,6 +3,7 @@ using System.IO;
 using OpenQA.Selenium;
 using OpenQA.Selenium.Chrome;
 using OpenQA.Selenium.Interactions;
+using OpenQA.Selenium.Support.UI;
 using Xunit;
 
 namespace WQeditor.Tests
@@ -34,6 +35,19 @@ namespace WQeditor.Tests
             browser.SwitchTo().DefaultContent();
         }
 
+        /// <summary>Reads until the value passes, five seconds at most: a javascript: link runs after its click
+        /// has returned, and a postback replaces the page after it.</summary>
+        T Until<T>(Func<T> read, Func<T, bool> done)
+        {
+            var wait = new WebDriverWait(browser, TimeSpan.FromSeconds(5));
+            wait.IgnoreExceptionTypes(typeof(StaleElementReferenceException), typeof(NoAlertPresentException));
+            T value = default;
+            try { wait.Until(_ => done(value = read())); } catch (WebDriverTimeoutException) { }
+            return value;
+        }
+
+        IAlert Alert() => Until(() => browser.SwitchTo().Alert(), alert => alert != null);
+
         string EditorHtml() => (string)browser.ExecuteScript("return WQeditorEdit.document.body.innerHTML;");
 
         void Tool(string alt) => browser.FindElement(By.XPath("//div[@class='WQeditor_Bar']/a[img[@alt='" + alt + "']]")).Click();
@@ -51,12 +65,13 @@ namespace WQeditor.Tests
             Tool("加粗");
             browser.FindElement(By.Id("WQeditor_Face_Color")).Click();
             browser.FindElement(By.CssSelector(".WQeditor_tipop a[href*='#fd2300']")).Click();
+            Until(EditorHtml, html => html.Contains("#fd2300"));
             browser.FindElement(By.Id("Save")).Click();
+            Assert.Contains("SaveFile: True", Until(() => browser.FindElement(By.Id("Result")).Text, result => result != ""));
             var text = browser.FindElement(By.Id("Editor1")).GetDomProperty("value");
             Assert.Contains("<b>", text);
             Assert.Contains("#fd2300", text);
             Assert.Contains("粗体", text);
-            Assert.Contains("SaveFile: True", browser.FindElement(By.Id("Result")).Text);
             File.Delete(Path.Combine(site.Site, "content.html"));
         }
 
@@ -65,18 +80,18 @@ namespace WQeditor.Tests
         {
             Type("link");
             Tool("插入超级链接");
-            var prompt = browser.SwitchTo().Alert();
+            var prompt = Alert();
             prompt.SendKeys("not a link");
             prompt.Accept();
-            var alert = browser.SwitchTo().Alert();
+            var alert = Alert();
             Assert.Equal("超级链接地址错误", alert.Text);
             alert.Accept();
             Assert.DoesNotContain("<a ", EditorHtml());
             Tool("插入超级链接");
-            prompt = browser.SwitchTo().Alert();
+            prompt = Alert();
             prompt.SendKeys("http://www.example.com");
             prompt.Accept();
-            Assert.Contains("<a href=\"http://www.example.com\">link</a>", EditorHtml());
+            Assert.Contains("<a href=\"http://www.example.com\">link</a>", Until(EditorHtml, html => html.Contains("<a ")));
         }
 
         [Fact]
@@ -84,12 +99,12 @@ namespace WQeditor.Tests
         {
             Type("code");
             Tool("加粗");
-            var html = EditorHtml();
+            var html = Until(EditorHtml, text => text.Contains("<b>"));
             browser.FindElement(By.LinkText("代码模式")).Click();
-            Assert.Equal(html, (string)browser.ExecuteScript("return WQeditorEdit.document.body.innerText;"));
+            Assert.Equal(html, Until(() => (string)browser.ExecuteScript("return WQeditorEdit.document.body.innerText;"), text => text == html));
             Assert.False(browser.FindElement(By.ClassName("WQeditor_Bar")).Displayed);
             browser.FindElement(By.LinkText("设计模式")).Click();
-            Assert.Equal(html, EditorHtml());
+            Assert.Equal(html, Until(EditorHtml, text => text == html));
             Assert.True(browser.FindElement(By.ClassName("WQeditor_Bar")).Displayed);
         }
 
