@@ -83,7 +83,8 @@ namespace WQeditor.Tests
             File.WriteAllText(path, "<h1>网页</h1>");
             try
             {
-                Assert.Equal("ReadWeb: True", Post(new() { ["Address"] = new Uri(site.Base, name).ToString(), ["Web"] = "ReadWeb" }));
+                for (var i = 0; i < 3; i++) // each read gives its connection back for the next
+                    Assert.Equal("ReadWeb: True", Post(new() { ["Address"] = new Uri(site.Base, name).ToString(), ["Web"] = "ReadWeb" }));
                 Assert.Equal("<h1>网页</h1>", Text);
                 Assert.Equal("ReadWeb: False", Post(new() { ["Address"] = "http://127.0.0.1:1/", ["Web"] = "ReadWeb" }));
                 Assert.Equal("<h1>网页</h1>", Text);

@@ -146,12 +146,14 @@ namespace WQeditor
                     WebRequest Request = WebRequest.Create(url);
                     Request.Credentials = CredentialCache.DefaultCredentials;
                     //获取URL的响应信息处
-                    WebResponse response = Request.GetResponse();
-                    //返回数据流
-                    Stream responseStream = response.GetResponseStream();
-                    StreamReader reader = new StreamReader(responseStream, Encoding.Default);
-                    this.Text = reader.ReadToEnd();
-                    success = true;
+                    using (WebResponse response = Request.GetResponse())
+                    {
+                        //返回数据流
+                        Stream responseStream = response.GetResponseStream();
+                        StreamReader reader = new StreamReader(responseStream, Encoding.Default);
+                        this.Text = reader.ReadToEnd();
+                        success = true;
+                    }
                 }
                 catch { }
             }
