@@ -44,6 +44,7 @@ namespace WQeditor
                     cookie.Value = "IsOK";
                     HttpContext.Current.Response.AppendCookie(cookie);
                 }
+                HttpContext.Current.Session["IsInsertFile"] = "IsOK";
             }
             else
             {
@@ -210,6 +211,7 @@ namespace WQeditor
                         HttpCookie CookieNew = new HttpCookie("WQeditorFileExt");
                         CookieNew.Value = this.upfileext;
                         HttpContext.Current.Response.AppendCookie(CookieNew);
+                        HttpContext.Current.Session["WQeditorFileExt"] = this.upfileext;
                     }
                     catch { }
                 }

@@ -28,11 +28,11 @@ public class WQeditor_WQeditorInsertServer : System.Web.UI.Page, System.Web.Sess
     {
         Response.Clear();
         Response.Cache.SetNoStore();
-        if (Request.Cookies["IsInsertFile"] == null)
+        if (Session["IsInsertFile"] == null)
         {
             Response.End();
         }
-        else if (Request.Cookies["IsInsertFile"].Value.ToString() != "IsOK")
+        else if (Session["IsInsertFile"].ToString() != "IsOK")
         {
             Response.End();
         }
@@ -310,8 +310,8 @@ public class WQeditor_WQeditorInsertServer : System.Web.UI.Page, System.Web.Sess
     {
         bool isbool = true;
         string extStr = ".jpg|.png|.bmp|.gif";
-        if (Request.Cookies["WQeditorFileExt"] != null)
-            extStr = Request.Cookies["WQeditorFileExt"].Value.ToString();
+        if (Session["WQeditorFileExt"] != null)
+            extStr = Session["WQeditorFileExt"].ToString();
 
         if (extStr != ".*")
         {
