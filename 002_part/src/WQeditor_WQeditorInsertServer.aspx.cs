@@ -19,6 +19,18 @@ public class WQeditor_WQeditorInsertServer : System.Web.UI.Page, System.Web.Sess
     {
         get { return System.Web.HttpContext.Current.ApplicationInstance; }
     }
+
+    /// <summary>
+    /// MapPath kept inside the site: a path that climbs above its root is refused
+    /// </summary>
+    new protected string MapPath(string virtualPath)
+    {
+        string root = base.MapPath("~/").TrimEnd('/', '\\') + System.IO.Path.DirectorySeparatorChar;
+        string path = base.MapPath(virtualPath);
+        if (!(System.IO.Path.GetFullPath(path) + System.IO.Path.DirectorySeparatorChar).StartsWith(root))
+            throw new HttpException("Path outside the site");
+        return path;
+    }
     public string SystemList = "";
     public string action = "";
     public string ImageExtBtn = "<a href=\"JavaScript:ImageExt('image')\"><img src=\"image/server/list.gif\" alt=\"缩略图\" /></a>";
@@ -294,7 +306,7 @@ public class WQeditor_WQeditorInsertServer : System.Web.UI.Page, System.Web.Sess
         {
             if (IsFtpFile(ftpFile.FileName))
             {
-                string rfilePath = Server.MapPath("~/" + currentPath.Value) + "/" + ftpFile.FileName.ToString();
+                string rfilePath = MapPath("~/" + currentPath.Value) + "/" + ftpFile.FileName.ToString();
                 ftpFile.SaveAs(rfilePath);
             }
             else
@@ -335,7 +347,7 @@ public class WQeditor_WQeditorInsertServer : System.Web.UI.Page, System.Web.Sess
             this.filePath.Text = Url.Remove(0, 1);
         else
             this.filePath.Text = Url;
-        string DirPath= Server.MapPath(Url);
+        string DirPath= MapPath(Url);
         System.IO.DirectoryInfo dir = new System.IO.DirectoryInfo(DirPath);
         backPath.Value = GetRawUrl(dir.Parent.FullName.ToString());
         currentPath.Value = GetRawUrl(dir.FullName.ToString());
