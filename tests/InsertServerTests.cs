@@ -75,6 +75,9 @@ namespace WQeditor.Tests
         [Fact]
         public void RenamesAFolderAndAFile()
         {
+            Directory.CreateDirectory(dir + "/sub/sub"); // only the last name of the path changes
+            Get("&action=ren&cdirname=" + Uri.EscapeDataString(top + "/sub/sub") + "&dirname=inner", "/sub");
+            Assert.True(Directory.Exists(dir + "/sub/inner"));
             Get("&action=ren&cdirname=" + Uri.EscapeDataString(top + "/sub") + "&dirname=renamed");
             Get("&action=ren&cdirname=" + Uri.EscapeDataString(top + "/b.txt") + "&dirname=c.txt");
             Assert.True(Directory.Exists(dir + "/renamed") && !Directory.Exists(dir + "/sub"));

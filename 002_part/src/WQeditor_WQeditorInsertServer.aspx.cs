@@ -119,7 +119,7 @@ public class WQeditor_WQeditorInsertServer : System.Web.UI.Page, System.Web.Sess
                 string rnewPath = "";
                 if (cdirarr.Length > 0)
                     if (cdirarr[cdirarr.Length - 1] != "")
-                        rnewPath = rdirname.Replace(cdirarr[cdirarr.Length - 1], dirname);
+                        rnewPath = rdirname.Substring(0, rdirname.Length - cdirarr[cdirarr.Length - 1].Length) + dirname;
 
                 System.IO.DirectoryInfo renolddir = new System.IO.DirectoryInfo(MapPath(rdirname));
                 if (renolddir.Exists)
