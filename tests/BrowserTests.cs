@@ -136,7 +136,7 @@ namespace WQeditor.Tests
                 new Actions(browser).DoubleClick(browser.FindElement(By.XPath("//div[label='" + folder + "']"))).Perform();
                 new Actions(browser).DoubleClick(browser.FindElement(By.XPath("//div[label='pic.png']"))).Perform();
                 browser.SwitchTo().DefaultContent();
-                Assert.Contains("<img src=\"" + folder + "/pic.png\"", EditorHtml());
+                Assert.Contains("<img src=\"/" + folder + "/pic.png\"", EditorHtml());
             }
             finally { Directory.Delete(Path.Combine(site.Site, folder), true); }
         }

@@ -50,7 +50,7 @@ namespace WQeditor.Tests
             Assert.Equal("/", Hidden("backPath"));
             Assert.Equal(top, Hidden("currentPath"));
             Assert.Contains("openDir('" + top + "/sub')", web.Page);
-            Assert.Contains("<div ondblclick=\"SelectInsertFile('" + top.Substring(1) + "/a.png','.png')\" onclick=\"selectDir('" + top + "/a.png',this)\"><img src=\"image/server/image.gif\"", web.Page);
+            Assert.Contains("<div ondblclick=\"SelectInsertFile('" + top + "/a.png','.png')\" onclick=\"selectDir('" + top + "/a.png',this)\"><img src=\"image/server/image.gif\"", web.Page);
             Assert.Contains("<img src=\"image/server/notepad.gif\"", web.Page);
 
             Get("", "/sub");

@@ -388,11 +388,11 @@ public static class WQeditorStatic
     public static string GetAbsUrl(string url)
     {
         string ApplicationPath = System.Web.HttpContext.Current.Request.ApplicationPath.ToString();
-        string strs = url.Replace(System.Web.HttpContext.Current.Server.MapPath(ApplicationPath), "").Replace("\\", "/");
+        string strs = url.Replace(System.Web.HttpContext.Current.Server.MapPath(ApplicationPath).TrimEnd('/', '\\'), "").Replace("\\", "/");
         if (strs == "")
             strs = "/";
         if ((ApplicationPath.Length > 1))
-            strs = ApplicationPath + strs + "/";
+            strs = ApplicationPath + strs;
 
         return strs;
     }
