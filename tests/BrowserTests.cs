@@ -126,14 +126,14 @@ namespace WQeditor.Tests
         [Fact]
         public void ServerResourceMenuInsertsAnImageFromAFolder()
         {
-            var folder = "img-" + Guid.NewGuid().ToString("N");
+            var folder = "img's-" + Guid.NewGuid().ToString("N"); // a quote in a name must not break the list's script
             Directory.CreateDirectory(Path.Combine(site.Site, folder));
             File.WriteAllText(Path.Combine(site.Site, folder, "pic.png"), "png");
             try
             {
                 Type("");
                 OpenMenuFrame("WQeditor_Insert_AdminFile");
-                new Actions(browser).DoubleClick(browser.FindElement(By.XPath("//div[label='" + folder + "']"))).Perform();
+                new Actions(browser).DoubleClick(browser.FindElement(By.XPath("//div[label=\"" + folder + "\"]"))).Perform();
                 new Actions(browser).DoubleClick(browser.FindElement(By.XPath("//div[label='pic.png']"))).Perform();
                 browser.SwitchTo().DefaultContent();
                 Assert.Contains("<img src=\"/" + folder + "/pic.png\"", EditorHtml());

@@ -361,7 +361,7 @@ public class WQeditor_WQeditorInsertServer : System.Web.UI.Page, System.Web.Sess
         string resultstr = "";
         foreach (System.IO.DirectoryInfo dirfile in dirs)
         {
-            resultstr += "<div ondblclick=\"openDir('" + GetRawUrl(dirfile.FullName) + "')\" onclick=\"selectDir('" + GetRawUrl(dirfile.FullName.ToString()) + "',this)\"><img src=\"image/server/Folder.gif\" alt=\"" + dirfile.FullName.ToString() + "\" /><br /><label>" + dirfile.Name.ToString() + "</label></div>";
+            resultstr += "<div ondblclick=\"openDir('" + JsArg(GetRawUrl(dirfile.FullName)) + "')\" onclick=\"selectDir('" + JsArg(GetRawUrl(dirfile.FullName.ToString())) + "',this)\"><img src=\"image/server/Folder.gif\" alt=\"" + HttpUtility.HtmlAttributeEncode(dirfile.FullName.ToString()) + "\" /><br /><label>" + HttpUtility.HtmlEncode(dirfile.Name.ToString()) + "</label></div>";
         }
         string resultstr2 = "";
         foreach (System.IO.FileInfo file in files)
@@ -375,11 +375,19 @@ public class WQeditor_WQeditorInsertServer : System.Web.UI.Page, System.Web.Sess
                         ShowImg = ImgUrl;
                     
                 }
-            resultstr2 += "<div ondblclick=\"SelectInsertFile('" + WQeditorStatic.GetAbsUrl(file.FullName) + "','" + file.Extension + "')\"";
-            resultstr2 += " onclick=\"selectDir('" + GetRawUrl(file.FullName.ToString()) + "',this)\"><img src=\"" + ShowImg;
-            resultstr2 +="\" alt=\"" + file.FullName.ToString() + "\" /><br /><label>" + file.Name.ToString() + "</label></div>";
+            resultstr2 += "<div ondblclick=\"SelectInsertFile('" + JsArg(WQeditorStatic.GetAbsUrl(file.FullName)) + "','" + JsArg(file.Extension) + "')\"";
+            resultstr2 += " onclick=\"selectDir('" + JsArg(GetRawUrl(file.FullName.ToString())) + "',this)\"><img src=\"" + HttpUtility.HtmlAttributeEncode(ShowImg);
+            resultstr2 +="\" alt=\"" + HttpUtility.HtmlAttributeEncode(file.FullName.ToString()) + "\" /><br /><label>" + HttpUtility.HtmlEncode(file.Name.ToString()) + "</label></div>";
         }
         this.SystemList = resultstr + resultstr2;
+    }
+
+    /// <summary>
+    /// A value for a quoted script argument inside an HTML attribute
+    /// </summary>
+    private static string JsArg(string value)
+    {
+        return HttpUtility.HtmlAttributeEncode(HttpUtility.JavaScriptStringEncode(value));
     }
 }
 

@@ -22,7 +22,9 @@
             selectedItem = element; selectedItem.className = "selected"; selectedPath = path;
         }
         function ImageExt(type) { reload("&fileshowico=" + type); }
+        function htmlText(text) { return text.replace(/&/g, "&amp;").replace(/"/g, "&quot;").replace(/</g, "&lt;"); }
         function SelectInsertFile(url, extension) {
+            url = htmlText(url);
             var name = url.substring(url.lastIndexOf("/") + 1);
             if (/^\.(gif|png|bmp|jpg|jpeg)$/i.test(extension))
                 parent.WQeditorInsertHTML("<img src=\"" + url + "\" alt=\"" + name + "\" />");
@@ -35,7 +37,7 @@
         }
         function renameItem() {
             if (!selectedItem) return;
-            var name = prompt("重命名", selectedItem.getElementsByTagName("label")[0].innerHTML);
+            var name = prompt("重命名", selectedItem.getElementsByTagName("label")[0].textContent);
             if (name) reload("&action=ren&cdirname=" + encodeURIComponent(selectedPath) + "&dirname=" + encodeURIComponent(name));
         }
         function deleteItem() {
