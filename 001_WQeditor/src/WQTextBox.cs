@@ -31,7 +31,7 @@ namespace WQeditor
         /// </summary>
         public WQTextBox()
         {
-            if (!this.DesignMode)
+            if (!this.DesignMode && HttpContext.Current != null)
             {
                 this.AbsPath = HttpContext.Current.Request.ApplicationPath.ToString();
                 if (this.AbsPath.Length > 1)
