@@ -49,6 +49,11 @@ namespace WQeditor.Tests
             Assert.Contains("&lt;p&gt;你好 &amp; &lt;b&gt;WQ&lt;/b&gt;&lt;/p&gt;</textarea>", web.Page);
             Post(new() { ["FileName"] = "x" }); // no editor field: Text comes from ViewState
             Assert.Equal(html, Text);
+
+            web.Get("TwoEditors.aspx"); // an editor inside a naming container posts under its UniqueID
+            var name = Regex.Match(web.Page, "<textarea name=\"([^\"]*)\" id=\"Editor2\"").Groups[1].Value;
+            web.PostBack("TwoEditors.aspx", new Dictionary<string, string> { [name] = html });
+            Assert.Contains("&lt;p&gt;你好 &amp; &lt;b&gt;WQ&lt;/b&gt;&lt;/p&gt;</textarea>", web.Page);
         }
 
         [Fact]

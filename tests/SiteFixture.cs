@@ -12,7 +12,7 @@ using Xunit;
 
 namespace WQeditor.Tests
 {
-    /// <summary>Starts the example site with start.sh on free loopback ports and stops it after the tests.</summary>
+    /// <summary>Starts the example site, with the test page TwoEditors.aspx, by start.sh on free loopback ports and stops it after the tests.</summary>
     public sealed class SiteFixture : IDisposable
     {
         public string Site { get; }
@@ -24,6 +24,7 @@ namespace WQeditor.Tests
             var root = AppContext.BaseDirectory;
             while (!File.Exists(Path.Combine(root, "start.sh"))) root = Path.GetDirectoryName(root);
             Site = Path.Combine(root, "site");
+            File.Copy(Path.Combine(root, "tests", "TwoEditors.aspx"), Path.Combine(Site, "TwoEditors.aspx"), true);
             int port = FreePort(), fastcgi = FreePort();
             Base = new Uri($"http://127.0.0.1:{port}/");
             var start = new ProcessStartInfo("bash", Path.Combine(root, "start.sh")) { RedirectStandardOutput = true };
@@ -68,6 +69,7 @@ namespace WQeditor.Tests
         {
             Process.Start("kill", server.Id.ToString()).WaitForExit(); // start.sh stops its servers and removes its folder
             if (!server.WaitForExit(10000)) server.Kill(entireProcessTree: true);
+            File.Delete(Path.Combine(Site, "TwoEditors.aspx"));
         }
     }
 

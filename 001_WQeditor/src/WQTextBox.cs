@@ -471,7 +471,7 @@ namespace WQeditor
             this.outputText += "<a href=\"JavaScript:WQeditorFormatText(WQeditorEdit,'JustifyCenter')\"><img src=\"" + AbsPath + "WQeditor/Image/editor/heCenter.gif\" alt=\"居中对齐\" /></a>";
             this.outputText += "<a href=\"JavaScript:WQeditorFormatText(WQeditorEdit,'JustifyRight')\"><img src=\"" + AbsPath + "WQeditor/Image/editor/heRight.gif\" alt=\"右对齐\" /></a>";
             this.outputText += "<del class=\"del.WQeditor_del\"></del></div>";
-            this.outputText += "<textarea name=\"" + this.ID + "\" id=\"" + this.ID + "\" style=\"display:none;width:" + this.height.ToString() + "px;width:" + this.width.ToString() + "px;\">" + HttpUtility.HtmlEncode(this.Text) + "</textarea>";
+            this.outputText += "<textarea name=\"" + this.UniqueID + "\" id=\"" + this.ID + "\" style=\"display:none;width:" + this.height.ToString() + "px;width:" + this.width.ToString() + "px;\">" + HttpUtility.HtmlEncode(this.Text) + "</textarea>";
             this.outputText += "<div class=\"WQeditor_Box\" style=\"height:" + this.height.ToString() + "px\">";
             this.outputText += "<iframe src=\"javascript:\" frameborder=\"0\" scrolling=\"auto\" id=\"WQeditorIframe" + this.ID + "\" name=\"WQeditorIframe" + this.ID + "\"></iframe></div>";
             this.outputText += "<div class=\"WQeditor_Bottom\" id=\"WQeditor_Bottom_Bar\">";
