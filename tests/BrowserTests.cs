@@ -76,6 +76,17 @@ namespace WQeditor.Tests
         }
 
         [Fact]
+        public void EachEditorsToolbarAndTextStayItsOwn()
+        {
+            browser.Navigate().GoToUrl(new Uri(site.Base, "TwoEditors.aspx"));
+            Type("第一");
+            Tool("加粗");
+            Until(() => (string)browser.ExecuteScript("return WQeditorIframeEditor1.document.body.innerHTML;"), html => html.Contains("<b>"));
+            browser.FindElement(By.Id("Save")).Click();
+            Assert.Equal("<b>第一</b>", Until(() => browser.FindElement(By.Id("Editor1")).GetDomProperty("value"), text => text != ""));
+        }
+
+        [Fact]
         public void HyperlinkPromptRefusesAMalformedAddress()
         {
             Type("link");

@@ -32,7 +32,7 @@ namespace WQeditor.Tests
         [Fact]
         public void RendersTheEditorWithTheSkinAndSetsItsCookies()
         {
-            Assert.Contains("<div class=\"WQeditor\" style=\"width:700px\">", web.Page);
+            Assert.Contains("<div class=\"WQeditor\" style=\"width:700px\" ", web.Page);
             Assert.Contains("<div class=\"WQeditor_Box\" style=\"height:300px\">", web.Page);
             Assert.Contains(".WQeditor{font-family:\"Tahoma\",\"Arial\",\"Verdana\";display:block;background-color:#e9f7f0;border:solid 1px #c9e9d8;", web.Page);
             Assert.Contains("id=\"WQeditorIframeEditor1\"", web.Page);

@@ -414,13 +414,13 @@ namespace WQeditor
                 "WQ_editObj=WQeditorEdit;WQ_editObj.focus();if(getNavigatorType().indexOf('MSIE')!=-1){Temp_WQ_obj=WQ_editObj.document.selection.createRange();" +
                 "Temp_WQ_obj.pasteHTML(WQ_HtmlContent);}else{Temp_WQ_obj=WQ_editObj.window.getSelection().getRangeAt(0);" +
                 "Temp_WQ_Range=Temp_WQ_obj.createContextualFragment(WQ_HtmlContent);Temp_WQ_obj.deleteContents();Temp_WQ_obj.insertNode(Temp_WQ_Range);}WQeditorTipopClose();}" +
-                "function WQeditorBlurEvent(){WQeditorHiddenObj.value=WQeditorEdit.document.body.innerHTML;}" +
+                "function WQeditorBlurEvent(WQ_ID){$WQ(WQ_ID).value=$WQ(\"WQeditorIframe\"+WQ_ID).contentWindow.document.body.innerHTML;}" +
                 "function WQeditorModel(WQ_POST,WQ_Bar_ID){" +
                 "if(getNavigatorType()!=\"Firefox\"){" +
                 "WQ_Bar=$WQ(WQ_Bar_ID);WQeditor_ToolsBar=WQ_Bar.parentNode.getElementsByTagName(\"DIV\")[0];" +
                 "WQ_editObj=WQ_Bar.parentNode.getElementsByTagName(\"DIV\")[2].getElementsByTagName(\"IFRAME\")[0].contentWindow;" +
-                "WQ_model_t1=\"<img src=\\\"WQeditor/Image/editor/heDesignModel.gif\\\" alt=\\\"设计模式\\\" />设计模式\";" +
-                "WQ_model_t2=\"<img src=\\\"WQeditor/Image/editor/heCodeModel.gif\\\" alt=\\\"代码模式\\\" />代码模式\";" +
+                "WQ_model_t1=\"<img src=\\\"" + AbsPath + "WQeditor/Image/editor/heDesignModel.gif\\\" alt=\\\"设计模式\\\" />设计模式\";" +
+                "WQ_model_t2=\"<img src=\\\"" + AbsPath + "WQeditor/Image/editor/heCodeModel.gif\\\" alt=\\\"代码模式\\\" />代码模式\";" +
                 "WQ_model_b1=\"<a href=\\\"javascript:WQeditorModel('design','\"+WQ_Bar_ID+\"');\\\">\"+WQ_model_t1+\"</a>\";" +
                 "WQ_model_b2=\"<a href=\\\"javascript:WQeditorModel('code','\"+WQ_Bar_ID+\"');\\\">\"+WQ_model_t2+\"</a>\";" +
                 "WQ_model_l1=\"<label>\"+WQ_model_t1+\"</label>\";WQ_model_l2=\"<label>\"+WQ_model_t2+\"</label>\";" +
@@ -437,7 +437,7 @@ namespace WQeditor
             #endregion
 
             this.outputText = styleSheet; this.outputText += scriptSheet;
-            this.outputText += "<div class=\"WQeditor\" style=\"width:" + this.width.ToString() + "px\">";
+            this.outputText += "<div class=\"WQeditor\" style=\"width:" + this.width.ToString() + "px\" onmousedown=\"WQeditorEdit=$WQ('WQeditorIframe" + this.ID + "').contentWindow;\">";
             this.outputText += "<div class=\"WQeditor_Bar\">";
             this.outputText += "<a href=\"JavaScript:WQeditorFormatText(WQeditorEdit,'cut')\"><img src=\"" + AbsPath + "WQeditor/Image/editor/heCut.gif\" alt=\"剪切\" /></a>";
             this.outputText += "<a href=\"JavaScript:WQeditorFormatText(WQeditorEdit,'copy')\"><img src=\"" + AbsPath + "WQeditor/Image/editor/heCopy.gif\" alt=\"复制\" /></a>";
@@ -474,9 +474,9 @@ namespace WQeditor
             this.outputText += "<textarea name=\"" + this.UniqueID + "\" id=\"" + this.ID + "\" style=\"display:none;width:" + this.height.ToString() + "px;width:" + this.width.ToString() + "px;\">" + HttpUtility.HtmlEncode(this.Text) + "</textarea>";
             this.outputText += "<div class=\"WQeditor_Box\" style=\"height:" + this.height.ToString() + "px\">";
             this.outputText += "<iframe src=\"javascript:\" frameborder=\"0\" scrolling=\"auto\" id=\"WQeditorIframe" + this.ID + "\" name=\"WQeditorIframe" + this.ID + "\"></iframe></div>";
-            this.outputText += "<div class=\"WQeditor_Bottom\" id=\"WQeditor_Bottom_Bar\">";
-            this.outputText += "<label><img src=\"WQeditor/Image/editor/heDesignModel.gif\" alt=\"设计模式\" />设计模式</label>";
-            this.outputText += "<a href=\"javascript:WQeditorModel('code','WQeditor_Bottom_Bar')\"><img src=\"WQeditor/Image/editor/heCodeModel.gif\" alt=\"代码模式\" />代码模式</a>";
+            this.outputText += "<div class=\"WQeditor_Bottom\" id=\"WQeditor_Bottom_Bar" + this.ID + "\">";
+            this.outputText += "<label><img src=\"" + AbsPath + "WQeditor/Image/editor/heDesignModel.gif\" alt=\"设计模式\" />设计模式</label>";
+            this.outputText += "<a href=\"javascript:WQeditorModel('code','WQeditor_Bottom_Bar" + this.ID + "')\"><img src=\"" + AbsPath + "WQeditor/Image/editor/heCodeModel.gif\" alt=\"代码模式\" />代码模式</a>";
             this.outputText += "<del class=\"del.WQeditor_del\"></del></div>";
             this.outputText += "<div id=\"WQeditor_FontFamily_Menu\" style=\"display:none\">";
             this.outputText += "<a href=\"JavaScript:WQeditorFamilySelect('fontname','Arial')\"><span style=\"font-family:'Arial'\">Arial</span></a>"
@@ -533,8 +533,8 @@ namespace WQeditor
             this.outputText += "if(navVersion.indexOf(\"MSIE\")!=-1){" +
                 "WQeditorEdit.document.open();WQeditorEdit.document.close();WQeditorEdit.document.body.contentEditable=\"true\";}";
             this.outputText += "if(typeof(window.addEventListener) != \"undefined\")" +
-                "{WQeditorEdit.addEventListener(\"click\",WQeditorTipopClose,false);WQeditorEdit.addEventListener(\"blur\",WQeditorBlurEvent,false);}else" +
-                "{WQeditorEdit.document.onclick=WQeditorTipopClose;WQeditorEdit.attachEvent(\"onblur\",WQeditorBlurEvent);}" +
+                "{WQeditorEdit.addEventListener(\"click\",WQeditorTipopClose,false);WQeditorEdit.addEventListener(\"blur\",function(){WQeditorBlurEvent(\"" + this.ID + "\");},false);}else" +
+                "{WQeditorEdit.document.onclick=WQeditorTipopClose;WQeditorEdit.attachEvent(\"onblur\",function(){WQeditorBlurEvent(\"" + this.ID + "\");});}" +
                 "WQeditorEdit.document.body.innerHTML=WQeditorHiddenObj.value;WQeditor_Template_Content=WQeditorEdit.document.body.innerText;</script>";
             this.outputText += "</div>";
             writer.Write(this.outputText);
