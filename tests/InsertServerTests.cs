@@ -6,7 +6,7 @@ using Xunit;
 
 namespace WQeditor.Tests
 {
-    /// <summary>WQeditor/WQeditorInsertServer.aspx over HTTP, after the example page has set its cookies.</summary>
+    /// <summary>WQeditor/WQeditorInsertServer.aspx over HTTP, in a session where the example page has shown the editor.</summary>
     [Collection("site")]
     public class InsertServerTests : IDisposable
     {
@@ -34,7 +34,7 @@ namespace WQeditor.Tests
         string Hidden(string id) => Regex.Match(web.Page, "id=\"" + id + "\" name=\"" + id + "\" value=\"([^\"]*)\"").Groups[1].Value;
 
         [Fact]
-        public void AnswersNothingWithoutTheEditorCookie()
+        public void AnswersNothingOutsideAnEditorSession()
         {
             Assert.Equal("", site.Session().Get(Url));
         }
