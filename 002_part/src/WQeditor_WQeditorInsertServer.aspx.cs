@@ -27,7 +27,7 @@ public class WQeditor_WQeditorInsertServer : System.Web.UI.Page, System.Web.Sess
     {
         string root = base.MapPath("~/").TrimEnd('/', '\\') + System.IO.Path.DirectorySeparatorChar;
         string path = base.MapPath(virtualPath);
-        if (!(System.IO.Path.GetFullPath(path) + System.IO.Path.DirectorySeparatorChar).StartsWith(root))
+        if (!(System.IO.Path.GetFullPath(path) + System.IO.Path.DirectorySeparatorChar).StartsWith(root, StringComparison.Ordinal))
             throw new HttpException("Path outside the site");
         return path;
     }
