@@ -88,19 +88,19 @@ namespace WQeditor
             get { return this.height; }
             set
             {
-                int _oldHeight = this.height;
+                int _newHeight = this.height;
                 try
                 {
-                    _oldHeight = value;
-                    if (_oldHeight > 1200)
+                    _newHeight = value;
+                    if (_newHeight > 1200)
                     {
-                        _oldHeight = 1200;
+                        _newHeight = 1200;
                     }
-                    if (_oldHeight < 100)
+                    if (_newHeight < 100)
                     {
-                        _oldHeight = 100;
+                        _newHeight = 100;
                     }
-                    this.height = _oldHeight;
+                    this.height = _newHeight;
                 }
                 catch { }
             }
@@ -114,19 +114,19 @@ namespace WQeditor
             get { return this.width; }
             set
             {
-                int _oldWidth = this.width;
+                int _newWidth = this.width;
                 try
                 {
-                    _oldWidth = value;
-                    if (_oldWidth > 1400)
+                    _newWidth = value;
+                    if (_newWidth > 1400)
                     {
-                        _oldWidth = 1400;
+                        _newWidth = 1400;
                     }
-                    if (_oldWidth < 500)
+                    if (_newWidth < 500)
                     {
-                        _oldWidth = 500;
+                        _newWidth = 500;
                     }
-                    this.width = _oldWidth;
+                    this.width = _newWidth;
                 }
                 catch { }
             }
@@ -144,10 +144,10 @@ namespace WQeditor
                 try
                 {
                     //请求URL
-                    WebRequest Request = WebRequest.Create(url);
-                    Request.Credentials = CredentialCache.DefaultCredentials;
+                    WebRequest request = WebRequest.Create(url);
+                    request.Credentials = CredentialCache.DefaultCredentials;
                     //获取URL的响应信息处
-                    using (WebResponse response = Request.GetResponse())
+                    using (WebResponse response = request.GetResponse())
                     {
                         //返回数据流
                         Stream responseStream = response.GetResponseStream();
@@ -339,15 +339,15 @@ namespace WQeditor
         }
         public static string getColors(WQeditorStyleSkins style)
         {
-            string _colors_sj = "#acc2dd,#3570bf,#e9eff7,#c9d7e9,#f6f8fb,#f4f7fb,#f0f0f0";
-            string _colors_jj = "#ffddbc,#fa7d05,#fff7ee,#ffe9d4,#fbf9f6,#fffbf6,#fffefd";
-            string _colors_lj = "#acddc2,#35bf76,#e9f7f0,#c9e9d8,#f5fbf8,#fafcfb,#fefefb";
-            string _colors_zj = "#f98f80,#ec1f00,#ffdfdb,#fcb2a9,#fcf7f6,#fff0ed,#fefdfd";
-            string _colors_hj = "#bcbcbc,#767676,#ededed,#d2d2d2,#fbfbfb,#f6f6f6,#fbfafa";
-            string _colors_zhj = "#d4acdd,#a835bf,#f5e9f7,#e3c9e9,#fbf8fb,#faf4fb,#fefefe";
-            string _colors_huj = "#f8c2dd,#c66294,#ffeff7,#ffd7e9,#fdfbfc,#fff7fb,#fdfafc";
-            string[] _colorsObj = new string[] { _colors_sj, _colors_jj, _colors_lj, _colors_zj, _colors_hj, _colors_zhj, _colors_huj };
-            return _colorsObj[(int)Convert.ToInt16(style)];
+            string _colors_default = "#acc2dd,#3570bf,#e9eff7,#c9d7e9,#f6f8fb,#f4f7fb,#f0f0f0";
+            string _colors_yellow = "#ffddbc,#fa7d05,#fff7ee,#ffe9d4,#fbf9f6,#fffbf6,#fffefd";
+            string _colors_green = "#acddc2,#35bf76,#e9f7f0,#c9e9d8,#f5fbf8,#fafcfb,#fefefb";
+            string _colors_red = "#f98f80,#ec1f00,#ffdfdb,#fcb2a9,#fcf7f6,#fff0ed,#fefdfd";
+            string _colors_gray = "#bcbcbc,#767676,#ededed,#d2d2d2,#fbfbfb,#f6f6f6,#fbfafa";
+            string _colors_purple = "#d4acdd,#a835bf,#f5e9f7,#e3c9e9,#fbf8fb,#faf4fb,#fefefe";
+            string _colors_pink = "#f8c2dd,#c66294,#ffeff7,#ffd7e9,#fdfbfc,#fff7fb,#fdfafc";
+            string[] _skinColors = new string[] { _colors_default, _colors_yellow, _colors_green, _colors_red, _colors_gray, _colors_purple, _colors_pink };
+            return _skinColors[(int)Convert.ToInt16(style)];
         }
         /// <summary>
         /// UI控件渲染

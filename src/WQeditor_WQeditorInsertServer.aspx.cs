@@ -34,7 +34,7 @@ public class WQeditor_WQeditorInsertServer : System.Web.UI.Page, System.Web.Sess
     public string SystemList = "";
     public string action = "";
     public string ImageExtBtn = "<a href=\"JavaScript:ImageExt('image')\"><img src=\"image/server/list.gif\" alt=\"缩略图\" /></a>";
-    public string[] wqstylestring;
+    public string[] wqstylecolors;
 
     protected void Page_Load(object sender, System.EventArgs e)
     {
@@ -58,7 +58,7 @@ public class WQeditor_WQeditorInsertServer : System.Web.UI.Page, System.Web.Sess
             catch { }
         }
         WQeditor.WQeditorStyleSkins tempStyle = (WQeditor.WQeditorStyleSkins)styleSkins;
-        this.wqstylestring = WQeditor.WQTextBox.getColors(tempStyle).Split(',');
+        this.wqstylecolors = WQeditor.WQTextBox.getColors(tempStyle).Split(',');
         
         string wPath ="~/";
         if (Request.QueryString["wurl"] != null)
@@ -320,25 +320,25 @@ public class WQeditor_WQeditorInsertServer : System.Web.UI.Page, System.Web.Sess
 
     private bool IsFtpFile(string FileName)
     {
-        bool isbool = true;
+        bool isAllowed = true;
         string extStr = ".jpg|.png|.bmp|.gif";
         if (Session["WQeditorFileExt"] != null)
             extStr = Session["WQeditorFileExt"].ToString();
 
         if (extStr != ".*")
         {
-            isbool = false;
+            isAllowed = false;
             string[] exts = extStr.Split('|');
             foreach (string ext in exts)
             {
                 if (FileName.EndsWith(ext, StringComparison.OrdinalIgnoreCase))
                 {
-                    isbool = true;
+                    isAllowed = true;
                     break;
                 }
             }
         }
-        return isbool;
+        return isAllowed;
     }
 
     private void GetFileListView(string Url)

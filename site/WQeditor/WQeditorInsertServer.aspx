@@ -5,13 +5,13 @@
     <meta charset="utf-8" />
     <title>服务器资源</title>
     <style type="text/css">
-        body{margin:0px;padding:2px;font-size:12px;font-family:"Tahoma","Arial";background-color:<%= wqstylestring[2] %>;}
+        body{margin:0px;padding:2px;font-size:12px;font-family:"Tahoma","Arial";background-color:<%= wqstylecolors[2] %>;}
         .bar{padding:2px;}
-        .bar a{text-decoration:none;color:<%= wqstylestring[1] %>;}
-        #list{height:220px;overflow:auto;background-color:#FFFFFF;border:solid 1px <%= wqstylestring[3] %>;margin:2px 0px;}
+        .bar a{text-decoration:none;color:<%= wqstylecolors[1] %>;}
+        #list{height:220px;overflow:auto;background-color:#FFFFFF;border:solid 1px <%= wqstylecolors[3] %>;margin:2px 0px;}
         #list div{float:left;width:72px;height:72px;margin:4px;text-align:center;overflow:hidden;cursor:pointer;}
         #list div img{max-width:48px;max-height:48px;border:0px;}
-        #list div.selected{background-color:<%= wqstylestring[1] %>;color:#FFFFFF;}
+        #list div.selected{background-color:<%= wqstylecolors[1] %>;color:#FFFFFF;}
     </style>
     <script type="text/javascript">
         var selectedPath = "", selectedItem = null;
