@@ -174,8 +174,7 @@ namespace WQeditor
                 {
                     using (StreamReader sr = new System.IO.StreamReader(path, System.Text.Encoding.Default))
                     {
-                        string textString = sr.ReadToEnd();
-                        this.Text = textString;
+                        this.Text = sr.ReadToEnd();
                         success = true;
                     }
                 }
@@ -347,7 +346,7 @@ namespace WQeditor
             string _colors_purple = "#d4acdd,#a835bf,#f5e9f7,#e3c9e9,#fbf8fb,#faf4fb,#fefefe";
             string _colors_pink = "#f8c2dd,#c66294,#ffeff7,#ffd7e9,#fdfbfc,#fff7fb,#fdfafc";
             string[] _skinColors = new string[] { _colors_default, _colors_yellow, _colors_green, _colors_red, _colors_gray, _colors_purple, _colors_pink };
-            return _skinColors[(int)Convert.ToInt16(style)];
+            return _skinColors[Convert.ToInt16(style)];
         }
         /// <summary>
         /// UI控件渲染
@@ -355,7 +354,7 @@ namespace WQeditor
         /// <param name="writer"></param>
         protected override void Render(HtmlTextWriter writer)
         {
-            WQeditorStyleSkins skins = this._style; string[] colors = WQTextBox.getColors(skins).Split(new char[] { ',' });
+            string[] colors = WQTextBox.getColors(this._style).Split(',');
             string styleSheet = "<style type=\"text/css\" rel=\"stylesheet\">";
             styleSheet += "del.WQeditor_del{width:0px;height:0px;line-height:0px;font-size:0px;display:block;clear:both;}";
             styleSheet += ".WQeditor_tipop{position:absolute;background-color:#FFFFFF;border:solid 1px " + colors[0].ToString() + ";width:auto;height:auto;top:12px;left:12px;padding:1px;display:none;}";

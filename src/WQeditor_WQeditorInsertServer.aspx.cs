@@ -57,8 +57,7 @@ public class WQeditor_WQeditorInsertServer : System.Web.UI.Page, System.Web.Sess
             }
             catch { }
         }
-        WQeditor.WQeditorStyleSkins tempStyle = (WQeditor.WQeditorStyleSkins)styleSkins;
-        this.wqstylecolors = WQeditor.WQTextBox.getColors(tempStyle).Split(',');
+        this.wqstylecolors = WQeditor.WQTextBox.getColors((WQeditor.WQeditorStyleSkins)styleSkins).Split(',');
         
         string wPath ="~/";
         if (Request.QueryString["wurl"] != null)
