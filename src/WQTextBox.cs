@@ -479,7 +479,7 @@ namespace WQeditor
             this.outputText += "<del class=\"del.WQeditor_del\"></del></div>";
             this.outputText += "<div id=\"WQeditor_FontFamily_Menu\" style=\"display:none\">";
             this.outputText += "<a href=\"JavaScript:WQeditorFamilySelect('fontname','Arial')\"><span style=\"font-family:'Arial'\">Arial</span></a>"
-                + "<a href=\"JavaScript:WQeditorFamilySelect('fontname','Tahoma')\"><span style=\"font-family:'Tahome'\">Tahoma</span></a>"
+                + "<a href=\"JavaScript:WQeditorFamilySelect('fontname','Tahoma')\"><span style=\"font-family:'Tahoma'\">Tahoma</span></a>"
                 + "<a href=\"JavaScript:WQeditorFamilySelect('fontname','Arial Block')\"><span style=\"font-family:'Arial Block'\">Arial Block</span></a>"
                 + "<a href=\"JavaScript:WQeditorFamilySelect('fontname','Verdana')\"><span style=\"font-family:'Verdana'\">Verdana</span></a>";
             this.outputText += "<a href=\"JavaScript:WQeditorFamilySelect('fontname','黑体')\"><span style=\"font-family:'黑体'\">黑体</span></a>"
