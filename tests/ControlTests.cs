@@ -7,7 +7,7 @@ using Xunit;
 
 namespace WQeditor.Tests
 {
-    /// <summary>The control's server jobs, through the example page over HTTP.</summary>
+    /// <summary>The control's server side, through the example page over HTTP.</summary>
     [Collection("site")]
     public class ControlTests
     {
